@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class CloudMover : MonoBehaviour {
+	public Vector3 m_Speed;
+	public float m_LoopAmount;
+	
+	private Vector3 m_Position;
+	private Vector3 m_Offset;
+	
+	/// <summary>
+	/// Called by the editor on reset; seeds the loop amount from the spot angle of a Light on this
+	/// object, if any.
+	/// </summary>
+	public void Reset() {
+		Light light = GetComponent(typeof(Light)) as Light;
+		if (light != null) {
+			m_LoopAmount = light.spotAngle;
+		}
+	}
+	
+	private void Update () {
+		m_Offset = m_Offset + m_Speed * Time.deltaTime;
+		// Applies the accumulated offset along the object's own axes; m_Position is never assigned
+		// here, so it stays at zero.
+		transform.localPosition = transform.TransformDirection(m_Offset) + m_Position;
+	}
+}
