@@ -195,6 +195,24 @@ public class BallController : MonoBehaviour {
 	    currentBall = this;
     }
     
+	void Start()
+	{
+		levelPivot = GameObject.FindGameObjectWithTag("GooLevelPivot").GetComponent(typeof(LevelTilter)) as LevelTilter;
+		// critterPivot holds critterPivotInverse, which holds the critter.
+		critterPivotInverse = critterPivot.GetChild(0);
+		critter = critterPivotInverse.GetChild(0);
+		
+		MemorizeDefaults();
+		
+		fwd = transform.TransformDirection(Vector3.forward);
+		contactNormal = Vector3.up;
+		contactNormalUntilted = Vector3.up;
+		minContactNormalUntilted = Vector3.up;
+		crawlNormal = Vector3.up;
+		latticeUp = Vector3.up;
+		levelPivotTilt = Quaternion.identity;
+	}
+    
 
 	public void Update()
 	{

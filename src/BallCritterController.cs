@@ -144,8 +144,7 @@ public class BallCritterController : MonoBehaviour {
 		//This enforces the direction of the probolema, and does not allow the
 		//it to turn around in either direction mid-animation
 		if(m_IsPivoted != m_Critter.animation.isPlaying){
-			// RotateAround takes degrees, so Mathf.PI turns about 3.14 degrees here, not half a
-			// circle.
+			// RotateAround takes radians, so Mathf.PI turns half a circle.
 			m_CritterAnimationPivot.RotateAround(m_CritterAnimationPivot.TransformDirection(Vector3.up),Mathf.PI);
 			m_IsPivoted = !m_IsPivoted;
 		}

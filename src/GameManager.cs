@@ -264,6 +264,8 @@ public class GameManager : MonoBehaviour
 				StatsFile.singleton.Fallout();	
 			}
 
+			if(m_Time > kHurryUpTime && m_Time - Time.deltaTime <= kHurryUpTime)
+				BroadcastMessage("HurryUp");
 			m_Time -= Time.deltaTime;
 			// Play continues 0.2 seconds past zero before the timeout fires.
 			if(m_Time <= -0.2f) {
@@ -552,6 +554,8 @@ public class GameManager : MonoBehaviour
 		}
 		
 		
+		if (MusicPlayer.singleton != null)
+			MusicPlayer.singleton.StartWorld(PlayerState.singleton.GetCurrentWorld());
 		StatsFile.singleton.StartLevel();
 	}
 

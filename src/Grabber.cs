@@ -35,7 +35,7 @@ public class Grabber : MonoBehaviour {
 	// In this demo its speed is not critical though.
 	public float radius = 0.3f;
 
-	private void Render () {
+	private void OnWillRenderObject () {
 		// Reads the stored quality level, defaulting to 3 when no preference is saved.
 		int level = PlayerPrefs.GetInt("UnityGraphicsQuality",3);
 

@@ -439,6 +439,22 @@ public class SequenceController: MonoBehaviour
         {
             LevelIsFinished();
         }
+
+        // The demo loop shows a new background level every kDisplayBackgroundLevelCycle seconds,
+        // fading the title in over the old one first.
+        if (m_State == State.DemoLoop)
+        {
+            m_DemoLoopTime += Time.deltaTime;
+            if (m_DemoLoopTime > kDisplayBackgroundLevelCycle)
+            {
+                m_DemoLoopTime = 0.0f;
+                ShowLevel();
+            }
+            else if (m_DemoLoopTime > kDisplayBackgroundLevelCycle - BackgroundLevelCamera.kBackgroundFadeLength)
+            {
+                ShowTitleScreen();
+            }
+        }
     }
 
     void Awake()
@@ -471,6 +487,7 @@ public class SequenceController: MonoBehaviour
         Screen.showCursor = false;
 
         m_State = State.DemoLoop;
+        m_DemoLoopTime = 0.0f;
         GameObject loop = (GameObject) Instantiate(m_DemoLoopPrefab);
         m_BackgroundCamera.Enable();
 

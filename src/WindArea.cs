@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Pushes bodies in the area with a force scaled by mass, so every mass gets the same acceleration.
 /// </summary>
-public abstract class WindArea : AreaAction
+public class WindArea : AreaAction
 {
     public Vector3 m_Force;
 

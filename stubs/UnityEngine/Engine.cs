@@ -97,7 +97,7 @@ namespace UnityEngine
 		public static void SendMouse(GameObject go, string message) { Send(go, message, null, false); }
 
 		internal static void Log(string message) { if (Logged != null) Logged(message); }
-		internal static void OnText(TextMesh mesh, string text) { if (TextChanged != null && mesh.gameObject != null && mesh.gameObject.m_Live) TextChanged(mesh, text); }
+		internal static void OnText(TextMesh mesh, string text) { if (TextChanged != null && !s_Loading && mesh.gameObject != null && mesh.gameObject.m_Live) TextChanged(mesh, text); }
 		internal static void OnSound(AudioSource source, AudioClip clip) { if (SoundStarted != null && clip != null) SoundStarted(source, clip); }
 
 		internal static void Register(GameObject go) { s_Objects.Add(go); }
@@ -225,7 +225,7 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
 					object value = f.GetValue(from);
 					Object obj = value as Object;
 					Object mapped;

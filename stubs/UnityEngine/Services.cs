@@ -36,6 +36,7 @@ namespace UnityEngine
 		static HashSet<string> s_Held = new HashSet<string>();
 		static HashSet<string> s_Down = new HashSet<string>();
 		static HashSet<string> s_WasHeld = new HashSet<string>();
+		static HashSet<string> s_Pressed = new HashSet<string>();
 		static bool s_Mouse;
 		static bool s_Cleared;
 
@@ -51,15 +52,21 @@ namespace UnityEngine
 		};
 
 		// What the host holds down.
-		public static void SetKey(string key, bool held) { if (held) s_Held.Add(key); else s_Held.Remove(key); }
+		public static void SetKey(string key, bool held)
+		{
+			if (held) { s_Held.Add(key); s_Pressed.Add(key); }
+			else s_Held.Remove(key);
+		}
 		public static void SetMouseButton(bool held) { s_Mouse = held; }
 
-		internal static void Reset() { s_Held.Clear(); s_Down.Clear(); s_WasHeld.Clear(); s_Mouse = false; s_Cleared = false; }
+		internal static void Reset() { s_Held.Clear(); s_Down.Clear(); s_WasHeld.Clear(); s_Pressed.Clear(); s_Mouse = false; s_Cleared = false; }
 
 		internal static void BeginFrame()
 		{
 			s_Down = new HashSet<string>(s_Held);
 			s_Down.ExceptWith(s_WasHeld);
+			s_Down.UnionWith(s_Pressed);
+			s_Pressed.Clear();
 			s_WasHeld = new HashSet<string>(s_Held);
 			s_Cleared = false;
 		}
