@@ -91,10 +91,10 @@ public static class Scenes
 		return go;
 	}
 
-	static GameObject MenuItemPrefab(string name)
+	static GameObject MenuItemPrefab(string name, string textName)
 	{
 		GameObject root = Make(name, null);
-		GameObject text = Text("item", root.transform, "", typeof(Renderer), typeof(MouseForwarder));
+		GameObject text = Text(textName, root.transform, "", typeof(Renderer), typeof(MouseForwarder));
 		Clips(text, "shake");
 		Box(text, new Vector3(2, 0.3f, 0.1f), false);
 		return Engine.Prefab(root);
@@ -152,7 +152,7 @@ public static class Scenes
 		Disable(logos.m_Gooball, typeof(GUITexture));
 		controller.m_IntroLogosPrefab = Engine.Prefab(intro);
 
-		GameObject item = MenuItemPrefab("item"), toggle = MenuItemPrefab("toggle"), last = MenuItemPrefab("lastitem");
+		GameObject item = MenuItemPrefab("item", "item"), toggle = MenuItemPrefab("toggle", "option"), last = MenuItemPrefab("lastitem", "item");
 		GameObject menu = Make("mainmenu", null, typeof(MainMenu));
 		SetupMenu(Get<MainMenu>(menu), item, toggle, last);
 		controller.m_MainMenuPrefab = Engine.Prefab(menu);
@@ -175,11 +175,12 @@ public static class Scenes
 		Button("MAIN MENU", demoEnd.transform, "BackToMainMenu");
 		controller.m_DemoVersionCompletePrefab = Engine.Prefab(demoEnd);
 
-		controller.m_GameManagerPrefab = Get<GameManager>(GameManagerPrefab(item, last));
+		controller.m_GameManagerPrefab = Get<GameManager>(GameManagerPrefab());
 	}
 
-	static GameObject GameManagerPrefab(GameObject item, GameObject last)
+	static GameObject GameManagerPrefab()
 	{
+		GameObject item = MenuItemPrefab("item", "item"), last = MenuItemPrefab("lastitem", "item");
 		GameObject manager = Make("gamemanager", null, typeof(GameManager), typeof(TimeScaleManager), typeof(VariationHolder));
 		Disable(manager, typeof(TimeScaleManager));
 		GameManager game = Get<GameManager>(manager);
@@ -288,6 +289,7 @@ public static class Scenes
 	static GameObject CameraPrefab()
 	{
 		GameObject holder = Make("camera", null, typeof(Camera), typeof(Skybox), typeof(PositionEuler), typeof(LooseCameraRotator), typeof(FixCamera), typeof(CameraManager));
+		holder.tag = "Camera";
 		GameObject pivot = Make("camerapivot", holder.transform);
 		GameObject animated = Make("flyincamera", pivot.transform, typeof(Camera), typeof(CameraAnimator));
 		animated.tag = "ActualCamera";
@@ -359,6 +361,9 @@ public static class Scenes
 	static void BuildLevel(int index)
 	{
 		Level level = MapInfo.LevelWithIndex(index);
+		// Started without the loader, the level holds its own game manager, which starts it.
+		if (MyApplication.isEditor)
+			Object.Instantiate(GameManagerPrefab());
 
 		GameObject pivot = Make("Level Pivot", null, typeof(LevelTilter));
 		pivot.tag = "GooLevelPivot";

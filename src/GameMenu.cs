@@ -40,7 +40,10 @@ public class GameMenu : MenuController {
 	void Quit() {
 		TimeScaleManager.singleton.PausePlay(false);
 		s_Open = null;
-		if (PlayerState.singleton.playmode == PlayMode.practice)
+		// A level started without the loader has nowhere to go back to.
+		if (MyApplication.isEditor)
+			Application.Quit();
+		else if (PlayerState.singleton.playmode == PlayMode.practice)
 			SequenceController.singleton.AttemptSequence("FromPracticeToMapScreen", gameObject);
 		else
 			SequenceController.singleton.AttemptSequence("EnterDemoLoop", gameObject);

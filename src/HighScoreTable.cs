@@ -44,18 +44,21 @@ public class HighScoreTable : MonoBehaviour
 	{
 		// The score goes in above the first lower one, and the last entry drops off.
 		int place = 0;
-		while (place < kEntries && PlayerPrefs.GetInt("HighScore " + place, 0) >= score)
+		while (place < kEntries && PlayerPrefs.HasKey("HighScore " + place) && PlayerPrefs.GetInt("HighScore " + place) >= score)
 			place++;
 		if (place == kEntries)
 			return;
 		
 		for (int i = kEntries - 1; i > place; i--)
 		{
+			if (!PlayerPrefs.HasKey("HighScore " + (i - 1)))
+				continue;
 			PlayerPrefs.SetInt("HighScore " + i, PlayerPrefs.GetInt("HighScore " + (i - 1), 0));
 			PlayerPrefs.SetString("HighScore Name " + i, PlayerPrefs.GetString("HighScore Name " + (i - 1)));
 		}
 		PlayerPrefs.SetInt("HighScore " + place, score);
-		PlayerPrefs.SetString("HighScore Name " + place, PlayerState.singleton.playerName);
+		string name = PlayerState.singleton.playerName;
+		PlayerPrefs.SetString("HighScore Name " + place, name == "" ? "PLAYER" : name);
 		m_EnteredPlace = place;
 		UpdateText();
 	}

@@ -127,6 +127,9 @@ namespace UnityEngine
 		internal static void Wake(GameObject go)
 		{
 			if (s_Loading || !go.m_Live || !go.m_Active || go.m_Destroyed) return;
+			// A text shows when its object appears.
+			foreach (Component c in go.m_Components)
+				if (c is TextMesh && !c.m_Awake && ((TextMesh)c).text != "") OnText((TextMesh)c, ((TextMesh)c).text);
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (c.m_Awake) continue;
@@ -150,8 +153,8 @@ namespace UnityEngine
 			s_Loading = true;
 			try { builder(); }
 			finally { s_Loading = false; }
-			foreach (GameObject go in s_Objects.GetRange(first, s_Objects.Count - first)) Wake(go);
 			if (SceneLoaded != null) SceneLoaded(level);
+			foreach (GameObject go in s_Objects.GetRange(first, s_Objects.Count - first)) Wake(go);
 			foreach (GameObject go in new List<GameObject>(LiveObjects()))
 				foreach (Component c in go.m_Components.ToArray())
 					if (c is MonoBehaviour) Call(c, "OnLevelWasLoaded", level, true);
