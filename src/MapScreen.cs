@@ -65,9 +65,13 @@ public class MapScreen : MonoBehaviour
 		item.type = MouseClickable.Type.Int;
 		item.m_Int = value;
 		
-		// Only selectable entries are linked, so up and down skip the inaccessible ones.
+		// Only selectable entries are linked and can be pointed at, so the inaccessible ones are
+		// shown but never take the focus.
 		if (!selectable)
+		{
+			Destroy(entry.collider);
 			return;
+		}
 		if (m_LastEntry != null)
 		{
 			m_LastEntry.down = entry;

@@ -62,7 +62,7 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		Dictionary<string, object> m_Properties = new Dictionary<string, object>();
+		internal Dictionary<string, object> m_Properties = new Dictionary<string, object>();
 		public Material() { }
 		public Material(string shaderText) { }
 		public void SetColor(string property, Color color) { m_Properties[property] = color; }

@@ -212,6 +212,8 @@ namespace UnityEngine
 					body.transform.position += normal * (r - (inside ? -away.magnitude : away.magnitude));
 					float into = Vector3.Dot(body.velocity, normal);
 					if (into < 0) body.velocity -= normal * into;
+					// A sphere on a surface rolls without slipping.
+					body.angularVelocity = Vector3.Cross(normal, body.velocity) / r;
 					ContactPoint[] contacts = { new ContactPoint { point = closest, normal = normal } };
 					string collision = enter ? "OnCollisionEnter" : "OnCollisionStay";
 					Engine.Send(body.gameObject, collision, new Collision { collider = other, contacts = contacts, relativeVelocity = body.velocity }, true);
