@@ -223,6 +223,24 @@ public class JobTests
 			Transform body = Run.Named("Level Pivot").transform.GetChild(0);
 			run.Do("hold w 0.5");
 			Assert.True(Mathf.Abs(body.rotation.w) < 0.9999f);
+			// The tilt turns the level about the given point, which stays where it is.
+			Vector3 point = new Vector3(1, 0.2f, 7);
+			Run.Named("Level Pivot").GetComponent<LevelTilter>().Tilt(point, Quaternion.AngleAxis(10, Vector3.right));
+			Assert.Equal(point, body.TransformPoint(point));
+			Assert.NotEqual(point + Vector3.forward, body.TransformPoint(point + Vector3.forward));
+			Run.Named("Level Pivot").GetComponent<LevelTilter>().Tilt(point, Quaternion.identity);
+
+			// The goo surface, while on, tells the ball when it reaches the ground.
+			GooballCollider goo = Run.Ball.surface.GetComponent<GooballCollider>();
+			Run.Ball.enabled = false;
+			lattice.baseSize = 1.4f;
+			Run.MoveBall(new Vector3(0, 0.3f, 5), Vector3.zero);
+			Run.Set(Run.Ball, "inAirTimer", 1f);
+			run.Do("wait 0.1");
+			Assert.Equal(1f, Run.Ball.GetInAirTime());
+			goo.enabled = true;
+			run.Do("wait 0.1");
+			Assert.Equal(0f, Run.Ball.GetInAirTime());
 		}
 	}
 
