@@ -114,8 +114,10 @@ public class ApplySettings : MonoBehaviour
 			TimeScaleManager.singleton.ResetToDifficultyBase(difficulty);
 		}
 
-		// Writing back the values read with a default of 2 stores that default when a key is
-		// missing.
+		// Writing back the values read with a default stores that default when a key is
+		// missing, so the settings menu shows the values in force.
+		PlayerPrefs.SetInt("DIFFICULTY", difficulty);
+		PlayerPrefs.SetInt("UnityGraphicsQuality", PlayerPrefs.GetInt("UnityGraphicsQuality", 3));
 		PlayerPrefs.SetInt("MUSIC VOLUME", PlayerPrefs.GetInt("MUSIC VOLUME", 2));
 		PlayerPrefs.SetInt("SOUND VOLUME", PlayerPrefs.GetInt("SOUND VOLUME", 2));
 		

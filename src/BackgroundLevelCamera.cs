@@ -167,8 +167,8 @@ public class BackgroundLevelCamera : MonoBehaviour {
 	}
 
 	public void OnLevelWasLoaded (int level) {
-		// Rebuilds only for scenes after index 4, while Enable already treats index 4 as a level.
-		if (level > 4) {
+		// Rebuilds for every play level from index 4 on, as Enable treats them.
+		if (level >= 4) {
 			RebuildCameraInfo();
 		}
 	}

@@ -91,20 +91,21 @@ public class JobTests
 	[Fact]
 	public void Job05_Settings()
 	{
-		using (Run run = new Run(0, () => PlayerPrefs.SetInt("UnityGraphicsQuality", 5)))
+		using (Run run = new Run())
 		{
 			run.Do("wait 23");
 			Transform scenery = Run.Named("scenery").transform;
 			Assert.True(scenery.GetChild(0).gameObject.active);
 			run.Do("click demoloop", "wait 1", "click SETTINGS", "wait 0.1");
-			run.Do("click Fantastic");
+			Assert.True(Run.Showing("Cool") != null && Run.Showing("Good") != null);
+			run.Do("click Good", "click Beautiful", "click Fantastic");
 			Assert.Equal(0, PlayerPrefs.GetInt("UnityGraphicsQuality"));
 			Assert.True(run.Saw("text option: Fastest"));
 			Assert.False(scenery.GetChild(0).gameObject.active);
 			Assert.Equal("fastest", Run.Named("decor").renderer.material.name);
 			Assert.False(Run.Named("BackgroundCamera").GetComponent<FXGlow>().enabled);
-			run.Do("click Casual");
-			Assert.Equal(1, PlayerPrefs.GetInt("DIFFICULTY"));
+			run.Do("click Cool");
+			Assert.Equal(2, PlayerPrefs.GetInt("DIFFICULTY"));
 			run.Do("click MELLOW");
 			Assert.Equal(3, PlayerPrefs.GetInt("MUSIC VOLUME"));
 			Assert.Equal(1f, MusicPlayer.singleton.m_MusicVolume);
@@ -388,6 +389,8 @@ public class JobTests
 			run.Do("press escape", "wait 0.1", "press down", "press return", "wait 1");
 			Assert.NotNull(Run.Named("demoloop(Clone)"));
 			Assert.True(Run.Game == null);
+			BackgroundLevelCamera camera = Run.Named("BackgroundCamera").GetComponent<BackgroundLevelCamera>();
+			Assert.True(camera.GetComponent<Skybox>().material == LevelInfo.singleton.skybox && (Vector3)Run.Get(camera, "m_LevelCenter") == Run.Named("LevelCenter").transform.position);
 		}
 	}
 
