@@ -406,7 +406,9 @@ public static class Scenes
 		Get<PlatformMover>(gate).enabled = false;
 		Get<DelayedTrigger>(Make("timer", body, typeof(DelayedTrigger))).m_Target = gate;
 
-		Get<CatapultAction>(Trigger("catapult", body, new Vector3(-4, -0.3f, 10), new Vector3(2, 1.4f, 2), typeof(CatapultAction))).m_Force = 500;
+		CatapultAction catapult = Get<CatapultAction>(Trigger("catapult", body, new Vector3(-4, -0.3f, 10), new Vector3(2, 1.4f, 2), typeof(CatapultAction)));
+		catapult.m_Force = 500;
+		catapult.m_Direction = new Vector3(0, 1, 1);
 		Get<WindArea>(Trigger("wind", body, new Vector3(4, 1, 10), new Vector3(2, 2, 4), typeof(WindArea))).m_Force = new Vector3(0, 0, 8);
 		GameObject raft = Make("raft", body, new Vector3(-4, -0.1f, 16), typeof(WaterPlatformHit));
 		Box(raft, new Vector3(2, 0.2f, 2), false);

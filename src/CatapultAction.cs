@@ -20,13 +20,14 @@ public class CatapultAction : AreaAction
 				ballController.UnStick ();
 			}
 			lastHit = Time.time;
-			// Pushes away from the pad centre, scaled by mass so every ball gets the same
-			// acceleration.
-			rb.AddForce (m_Force * Vector3.Normalize (rb.position - transform.position) * rb.mass);
+			// Pushes away from the pad centre in away mode, else along the pad's launch direction,
+			// scaled by mass so every ball gets the same acceleration.
+			Vector3 direction = m_CatapultAway ? rb.position - transform.position : transform.TransformDirection (m_Direction);
+			rb.AddForce (m_Force * Vector3.Normalize (direction) * rb.mass);
 		}
 	}
 	
-	void DrawGizmos ()
+	void OnDrawGizmos ()
 	{
 		if (!m_CatapultAway)
 		{

@@ -98,20 +98,20 @@ public class ChapterItem : MouseClickable
 			Input.ResetInputAxes ();
 			s_LastTime = Time.time;
 			ChapterItem li = down.GetComponent (typeof(ChapterItem)) as ChapterItem;
+			while (!li.gameObject.active && li.down != null)
+				li = li.down.GetComponent (typeof(ChapterItem)) as ChapterItem;
 			if (!li.gameObject.active)
 					return;
-			while (!li.gameObject.active)
-				li = li.down.GetComponent (typeof(ChapterItem)) as ChapterItem;
 			li.Enter ();
 			Exit ();
 				} else if (up_move && up != null) {
 			Input.ResetInputAxes ();
 			s_LastTime = Time.time;
 			ChapterItem li = up.GetComponent (typeof(ChapterItem)) as ChapterItem;
+			while (!li.gameObject.active && li.up != null)
+					li = li.up.GetComponent (typeof(ChapterItem)) as ChapterItem;
 			if (!li.gameObject.active)
 				return;
-			while (!li.gameObject.active)
-					li = li.up.GetComponent (typeof(ChapterItem)) as ChapterItem;
 			li.Enter ();
 			Exit ();
 				} else

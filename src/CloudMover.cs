@@ -18,10 +18,13 @@ public class CloudMover : MonoBehaviour {
 		}
 	}
 	
+	private void Start () {
+		m_Position = transform.localPosition;
+	}
+	
 	private void Update () {
 		m_Offset = m_Offset + m_Speed * Time.deltaTime;
-		// Applies the accumulated offset along the object's own axes; m_Position is never assigned
-		// here, so it stays at zero.
+		// Applies the accumulated offset along the object's own axes, from where it was placed.
 		transform.localPosition = transform.TransformDirection(m_Offset) + m_Position;
 	}
 }

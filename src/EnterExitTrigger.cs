@@ -19,8 +19,8 @@ public class EnterExitTrigger : MonoBehaviour
 
 	void Update()
 	{
-		// OnTriggerEnter stamps the frame; in any later frame without a new stamp, Update treats
-		// the ball as gone and raises ExitTrigger.
+		// OnTriggerEnter and OnTriggerStay stamp the frame; in any later frame without a new stamp,
+		// Update treats the ball as gone and raises ExitTrigger.
 		if (m_LastCollision == Time.frameCount)
 			return;
 		
@@ -54,6 +54,11 @@ public class EnterExitTrigger : MonoBehaviour
 			return;
 		
 		CollisionEvent(other);
+	}
+
+	void OnTriggerStay( Collider other )
+	{
+		OnTriggerEnter(other);
 	}
 
 	public virtual void EnterTrigger()

@@ -307,9 +307,8 @@ public class GameManager : MonoBehaviour
 		// Time left is clamped at 0, since m_Time can run down to -0.2 before the timeout.
 		highScoreInfo.timeLeft = Mathf.Max (m_Time, 0) ;
 		highScoreInfo.bonusPoints = m_BonusScore;
-		// Uses LevelInfo.singleton directly, so a goal reached in a level without LevelInfo throws
-		// here.
-		highScoreInfo.completionTime = LevelInfo.singleton.completionTime - highScoreInfo.timeLeft;
+		// Without LevelInfo the default completion time counts, as in RespawnBall.
+		highScoreInfo.completionTime = (LevelInfo.singleton != null ? LevelInfo.singleton.completionTime : kDefaultCompletionTime) - highScoreInfo.timeLeft;
 
         int difficulty = PlayerPrefs.GetInt("DIFFICULTY", 1);
 		if (difficulty == 0) // 0 = easy

@@ -8,9 +8,11 @@ public class HUDPivot : MonoBehaviour {
 	private AnimationClip m_Animation = null;
 	
 	private void Update () {
+		// Waits for GetReady to set m_Animation.
+		if (m_Animation == null)
+			return;
 		m_Time = m_Time + Time.deltaTime;
 
-		// m_Animation must already be set by GetReady, or this throws.
 		if (m_Time < m_Animation.length) {
 			gameObject.SampleAnimation(m_Animation, m_Time);
 		} else {

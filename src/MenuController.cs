@@ -256,7 +256,7 @@ public abstract class MenuController : MonoBehaviour {
 		// steps about once per frame while keys step once per press.
 		bool sd = (Input.GetKeyDown("down") || Input.GetAxis("VerticalTilt") < -0.1f);
 		bool su = (Input.GetKeyDown("up") || Input.GetAxis("VerticalTilt") > 0.1f);
-		bool ss = (Input.GetKeyDown("enter") || Input.GetKeyDown("return") || Input.GetButton("StateUp"));
+		bool ss = (Input.GetKeyDown("enter") || Input.GetKeyDown("return") || Input.GetButtonDown("StateUp"));
 		bool se = Input.GetKeyDown("escape");
 		
 		// Down and up together cancel out.

@@ -51,7 +51,8 @@ public class TimeScaleManager : MonoBehaviour
         m_Hardcore = state;
         // Turning hardcore on sets the goal straight to the hardcore speed without a difficulty
         // factor; turning it off leaves the goal unchanged.
-        m_TimeScaleGoal = m_HardcoreSpeed;
+        if (state)
+            m_TimeScaleGoal = m_HardcoreSpeed;
     }
 
     private void SetGoal(float goal)

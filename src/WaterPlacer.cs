@@ -20,7 +20,7 @@ public class WaterPlacer : MonoBehaviour {
 		Ray ray =  m_Camera.ViewportPointToRay(new Vector3(0.5f, 1.0f, 1.0f));
 		float planeY = transform.parent.TransformPoint(pos).y;
 		float direction_y = ray.direction.y;
-		float d = -Vector3.Dot (ray.origin, new Vector3(0,1,0)) - planeY;
+		float d = planeY - Vector3.Dot (ray.origin, new Vector3(0,1,0));
 
 		// Ray–plane hit for the horizontal plane at planeY; the result is undefined when the ray
 		// is level, since direction_y is 0.

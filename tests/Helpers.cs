@@ -12,6 +12,7 @@ public sealed class Run : IDisposable
 {
 	public readonly StringWriter Output = new StringWriter();
 	readonly string m_Prefs = Path.GetTempFileName();
+	readonly TextWriter m_Console = Console.Out;
 	public string Prefs { get { return m_Prefs; } }
 
 	public Run(int scene = 0, Action setup = null, bool fullVersion = false)
@@ -26,6 +27,8 @@ public sealed class Run : IDisposable
 		SetStatic(typeof(StatsFile), "singletonVariable", null);
 		Application.isPanther = fullVersion;
 		Program.Start(m_Prefs, Output);
+		// What the game writes to the console shows with the rest, as in the player.
+		Console.SetOut(Output);
 		if (setup != null) setup();
 		Engine.LoadScene(scene);
 	}
@@ -81,5 +84,5 @@ public sealed class Run : IDisposable
 	static void SetStatic(Type type, string field, object value) { Find(type, field).SetValue(null, value); }
 	public static object Static(Type type, string field) { return Find(type, field).GetValue(null); }
 
-	public void Dispose() { File.Delete(m_Prefs); }
+	public void Dispose() { Console.SetOut(m_Console); File.Delete(m_Prefs); }
 }

@@ -106,6 +106,8 @@ public class JobTests
 			Assert.False(Run.Named("BackgroundCamera").GetComponent<FXGlow>().enabled);
 			run.Do("click Cool");
 			Assert.Equal(2, PlayerPrefs.GetInt("DIFFICULTY"));
+			run.Do("hold space 0.1");
+			Assert.Equal(0, PlayerPrefs.GetInt("DIFFICULTY"));
 			run.Do("click MELLOW");
 			Assert.Equal(3, PlayerPrefs.GetInt("MUSIC VOLUME"));
 			Assert.Equal(1f, MusicPlayer.singleton.m_MusicVolume);
@@ -179,7 +181,9 @@ public class JobTests
 				Assert.True(run.Saw(line), line);
 			Assert.False(run.Saw("text state: GET READY!"));
 			Assert.False(Run.Ball.IsActive());
+			Run.Named("hud").GetComponent<HUDPivot>().enabled = true;
 			run.Do("wait 11");
+			Assert.DoesNotContain("Exception", run.Output.ToString());
 			Assert.True(run.Saw("text state: GET READY!"));
 			Assert.True(run.Saw("text state: GO !"));
 			Assert.True(Run.Ball.IsActive());
@@ -317,7 +321,7 @@ public class JobTests
 
 			Run.MoveBall(new Vector3(-4, 0.3f, 10), Vector3.zero);
 			run.Do("wait 0.1");
-			Assert.True(Run.Ball.rigidbody.velocity.magnitude > 3);
+			Assert.True(Run.Ball.rigidbody.velocity.magnitude > 3 && Run.Ball.rigidbody.velocity.z > 1);
 
 			Run.MoveBall(new Vector3(4, 0.3f, 9), Vector3.zero);
 			run.Do("wait 0.3");
@@ -482,6 +486,7 @@ public class JobTests
 			Quaternion clouds = Run.Named("clouds").transform.rotation;
 			run.Do("wait 1");
 			Assert.NotEqual(clouds.w, Run.Named("clouds").transform.rotation.w);
+			Assert.Equal(20f, Run.Named("clouds").transform.position.y, 3);
 			PlayerPrefs.SetInt("UnityGraphicsQuality", 1);
 			ApplySettings.singleton.Apply();
 			run.Do("wait 0.1");

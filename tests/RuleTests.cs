@@ -175,6 +175,8 @@ public class RuleTests
 			Assert.Equal(1.3f, goal());
 			manager.PickedupSlowmo(1);
 			Assert.Equal(0.91f, goal(), 4);
+			manager.SetHardcore(false);
+			Assert.Equal(0.91f, goal(), 4);
 		}
 	}
 

@@ -88,6 +88,7 @@ namespace UnityEngine
 		}
 
 		public static bool GetButton(string name) { return GetAxis(name) != 0; }
+		public static bool GetButtonDown(string name) { string[] keys = s_Axes[name]; return (keys[0] != null && GetKeyDown(keys[0])) || GetKeyDown(keys[1]); }
 	}
 
 	// Settings kept in a file whose path the host sets, one "kind<TAB>key<TAB>value" a line.
