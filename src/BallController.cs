@@ -366,8 +366,8 @@ public class BallController : MonoBehaviour {
 			ArrayList colliders = new ArrayList();			
 
 			// This casts 1 + 6*10 + 1 = 62 rays of length baseRadius. The two poles (j = 0 and j =
-			// 7) get a single ray each. Pitch steps by 45 degrees from -90, and yaw steps by 90
-			// degrees, so i >= 4 repeats earlier yaws.
+			// 7) get a single ray each. Pitch steps by 180/7 degrees from -90 to 90, and yaw steps
+			// by 360/n degrees around each ring.
 			for (int j = 0; j < 8; j++) {
 				int n = 10;
 
@@ -381,7 +381,7 @@ public class BallController : MonoBehaviour {
 				
 				for(int i = 0; i < n; i++) {
 
-					Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 4f), i * (360f) / 4, 0);
+					Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 7f), i * (360f) / n, 0);
 
 					RaycastHit hitinfo;
 
@@ -411,9 +411,8 @@ public class BallController : MonoBehaviour {
 			if (surfaceColliders.Length > 0) {
 				contactNormalDefined = true;
 
-				// The average of unit normals is not normalized, so its length is below 1 when
-				// hits disagree. Two opposite hits give a length of 0.
-				contactNormal = normalSum * (1.0f / surfaceColliders.Length);
+				// The average of the hit normals, normalized; two opposite hits give a zero vector.
+				contactNormal = Vector3.Normalize(normalSum * (1.0f / surfaceColliders.Length));
 				contactNormalUntilted = FactorOutLevelTilt(contactNormal);
 				
 				// crawlNormal turns toward the contact normal at no more than 60 degrees per
@@ -717,8 +716,7 @@ public class BallController : MonoBehaviour {
 		if( contactNormalDefined && isSticky && jumpTimer == 0)
 		{
 					
-			// Late in a contact, velocity is flattened onto the surface. Speeds above 4 are
-			// divided by 4 * speed, which leaves a speed of 0.25.
+			// Late in a contact, velocity is flattened onto the surface and capped at a speed of 4.
 			if (inAirTimer > groundContactBias)
 			{					
 				rigidbody.velocity = Vector3.Exclude(contactNormal, rigidbody.velocity);
@@ -727,7 +725,7 @@ public class BallController : MonoBehaviour {
 				
 				if (lengthInAirSqr > 16)
 				{
-					rigidbody.velocity /= Mathf.Sqrt(lengthInAirSqr) * 4;
+					rigidbody.velocity *= 4 / Mathf.Sqrt(lengthInAirSqr);
 				}
 			} 
 			else
@@ -774,7 +772,7 @@ public class BallController : MonoBehaviour {
 						
 						for(int i = 0; i < n; i++) {
 		
-							Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 4f), i * (360f) / 4, 0);
+							Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 7f), i * (360f) / n, 0);
 
 							RaycastHit hitinfo;
 							
@@ -1043,7 +1041,7 @@ public class BallController : MonoBehaviour {
 		
 		critterPivot.transform.position = transform.position;
 		
-		critterPivot.rotation.SetAxisAngle(crawlNormal, 0);
+		critterPivot.rotation = Quaternion.AxisAngle(crawlNormal, 0);
 		
 		critterPivotInverse.rotation = Quaternion.Inverse(critterPivot.rotation); 
 	}
@@ -1106,8 +1104,6 @@ public class BallController : MonoBehaviour {
 			
 			Vector3 surfaceMove = rigidbody.velocity - surfaceVelocity * (1.0f - stickynessLook);
 			
-				// baseCircumference is 2*pi*r squared, not 2*pi*r, so this is not the true rolling
-				// rate unless r = 1.
 				Vector3 cross = Vector3.Cross(contactNormal, surfaceMove / baseCircumference);			
 			
 			if (isSticky) {
@@ -1235,7 +1231,7 @@ public class BallController : MonoBehaviour {
 		} else {
 			velocityModifier.y = velocityModifier.y + 1;	
 			
-			if (velocityModifier.y > 1) {
+			if (velocityModifier.y > 0) {
 				velocityModifier.y = 0;
 			}
 		}
@@ -1318,8 +1314,8 @@ public class BallController : MonoBehaviour {
 		baseElasticity = ((GooLattice) surface.GetComponent(typeof(GooLattice))).elasticity;
 		baseBounce = collider.material.bouncyness;
 		baseRadius = GetRadius();
-		// This is 2*pi*r squared, which is the value UpdateBallSurface divides by.
-		baseCircumference = 2 * Mathf.PI * baseRadius * baseRadius;
+		// The circumference, 2*pi*r, which UpdateBallSurface divides by.
+		baseCircumference = 2 * Mathf.PI * baseRadius;
 		sqrBumpSpeed = bumpSpeed * bumpSpeed;
 		sqrCritterTumbleSpeed = critterTumbleSpeed * critterTumbleSpeed;
 		baseFriction = collider.material.dynamicFriction;

@@ -202,9 +202,7 @@ public class BallSoundController : MonoBehaviour
 			m_TargetVolumes[kSoftRoll] = f;
 			
 		} else if (ballState == BallState.Hard) {
-			// hardRoll1Fade is passed for the second fade as well, so hardRoll2Fade has no effect
-			// here.
-			SoundSelector(angSpeed, this.hardRollMinSpeed, kHardRoll1, kHardRoll2, kHardRoll3,  hardRoll1Threshold,hardRoll1Fade, hardRoll2Threshold,  hardRoll1Fade);
+			SoundSelector(angSpeed, this.hardRollMinSpeed, kHardRoll1, kHardRoll2, kHardRoll3,  hardRoll1Threshold,hardRoll1Fade, hardRoll2Threshold,  hardRoll2Fade);
 			
 		}
 		 

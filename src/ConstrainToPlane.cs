@@ -93,7 +93,7 @@ public class ConstrainToPlane : EnterExitTrigger {
 		return Quaternion.LookRotation(transform.localRotation * fwd, transform.localRotation * up);
 	}
 
-	void DrawGizmos() {
+	void OnDrawGizmos() {
 		// draw
 		Vector3 pos = transform.TransformPoint(m_Offset);
 		Vector3 front = transform.TransformDirection(Vector3.up);

@@ -127,10 +127,10 @@ using UnityEngine;
 			m_Width			= cam.GetScreenWidth() ;
 			m_Height		= cam.GetScreenHeight() ;
 			
-			// An 800 pixel wide screen gives 200 for the small glow textures and 400 for
+			// An 800 by 600 screen gives 200 by 150 for the small glow textures and 400 by 300 for
 			// m_MedHandle.
 			m_GlowWidth		= (int)(m_Width / 4.0f) ;
-			m_GlowHeight	= (int)(m_Width / 4.0f) ;
+			m_GlowHeight	= (int)(m_Height / 4.0f) ;
 			
 			switch( m_EffectType )
 			{

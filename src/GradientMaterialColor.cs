@@ -60,8 +60,8 @@ public class GradientMaterialColor : MonoBehaviour
 			return;
 		}
 		
-		// The position always goes back and forth between 0 and 1; m_PingPong is never read.
-		float gradientPosition = PingPong(Time.time - m_BaseTime, m_AnimationLength) / m_AnimationLength;
+		// The position goes back and forth between 0 and 1 with m_PingPong, else runs 0 to 1 again.
+		float gradientPosition = (m_PingPong ? PingPong(Time.time - m_BaseTime, m_AnimationLength) : Repeat(Time.time - m_BaseTime, m_AnimationLength)) / m_AnimationLength;
 		
 		// Get the color from gradient
 		Color newColor = m_Gradient.Sample(gradientPosition);	

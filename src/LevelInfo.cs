@@ -31,7 +31,7 @@ public class LevelInfo : MonoBehaviour
     }
     
     // Displays the level radius gizmos
-    void DrawGizmos()
+    void OnDrawGizmos()
     {
         Gizmos.color = Color.yellow;
         Gizmos.DrawWireSphere(transform.position, levelRadius);

@@ -51,20 +51,23 @@ public class MouseGUI : MonoBehaviour
 
 	
 		/// <summary>
-		/// Fires when the button is released, so a click counts on release.
+		/// Fires when the button is released, so a click counts on release over the object.
 		/// </summary>
 		void OnMouseUp ()
 		{
-				MouseClick ();
+				if (m_MouseWasOver)
+						MouseClick ();
 		}
 	
 		void OnMouseEnter ()
 		{
+				m_MouseWasOver = true;
 				MouseEnter ();
 		}
 
 		void OnMouseExit ()
 		{
+				m_MouseWasOver = false;
 				MouseExit ();
 		}
 

@@ -85,10 +85,8 @@ public abstract class PickupController : ObjectMover
 		a = Mathf.Min(m_ActivationTimer, 0.7f);
 		// Speed eases in quadratically and is fully blended at 0.7 s, since 0.7 squared is 0.49.
 		m_Speed = Vector3.Lerp(m_OriginalSpeed, m_SpeedAfterPickup, a*a / 0.49f );
-		// The original speed is added on top of the blended value, along with 1.1 times the ball's
-		// horizontal velocity.
+		// 1.1 times the ball's horizontal velocity is added on top of the blended value.
 		m_Speed += m_BallVelocity * 1.1f;
-		m_Speed += m_OriginalSpeed;
 
 		if( m_ActivationTimer > 1.0f ) {
 			m_Activated = 2;

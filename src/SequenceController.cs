@@ -431,11 +431,11 @@ public class SequenceController: MonoBehaviour
     }
 
     /// <summary>
-    /// Holding mouse button 0 together with "StateUp" ends the current level at once.
+    /// Holding mouse button 0 and pressing "StateUp" during play ends the current level at once.
     /// </summary>
     void Update()
     {
-        if ((Input.GetMouseButton(0))  &&  Input.GetButton("StateUp"))
+        if (m_State == State.PlayingGame && (Input.GetMouseButton(0))  &&  Input.GetButtonDown("StateUp"))
         {
             LevelIsFinished();
         }

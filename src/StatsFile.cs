@@ -151,9 +151,9 @@ public class StatsFile
         // Frames per second of this frame, for example a delta of 0.02 gives 50.
         float v = 1f / Time.deltaTime;
         // Indexed by the current level, which must be inside the 1000 slots.
-        m_FrameRate[PlayerState.singleton.currentLevel].Add(v);
         if (Mathf.Abs(Time.time - m_LastFramerateSample) > 5f)
         {
+            m_FrameRate[PlayerState.singleton.currentLevel].Add(v);
             m_LastFramerateSample = Time.time;
         }
     }

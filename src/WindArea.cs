@@ -14,7 +14,7 @@ public class WindArea : AreaAction
         rb.AddForce(transform.TransformDirection(m_Force) * rb.mass);
     }
 
-    private void DrawGizmos()
+    private void OnDrawGizmos()
     {
         Gizmos.color = Color.red;
         Gizmos.DrawRay(transform.position, transform.TransformDirection(m_Force));
