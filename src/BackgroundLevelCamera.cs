@@ -25,7 +25,7 @@ public class BackgroundLevelCamera : MonoBehaviour {
 		enabled = true;
 		
 		// Fade out layer if we're playing a level.
-		if (Application.loadedLevel >= 4) {
+		if (Application.loadedLevel >= SequenceController.kFirstPlayLevel) {
 			m_Fade = 0.0f;
 	    	m_FadeState = kFadeout;
 	    }
@@ -85,7 +85,7 @@ public class BackgroundLevelCamera : MonoBehaviour {
 			m_Respawn = go.transform.position;
 		} else {
 			m_Respawn = Vector3.zero;
-			Debug.Log("Level " + (Application.loadedLevel - 4) + " has no respawn point!");
+			Debug.Log("Level " + (Application.loadedLevel - SequenceController.kFirstPlayLevel) + " has no respawn point!");
 		}
 		
 		go = GameObject.FindGameObjectWithTag ("LevelCenter");
@@ -168,7 +168,7 @@ public class BackgroundLevelCamera : MonoBehaviour {
 
 	public void OnLevelWasLoaded (int level) {
 		// Rebuilds for every play level from index 4 on, as Enable treats them.
-		if (level >= 4) {
+		if (level >= SequenceController.kFirstPlayLevel) {
 			RebuildCameraInfo();
 		}
 	}

@@ -262,7 +262,7 @@ class MapInfo
     {
         if (MyApplication.isEditor) return Level.World.newmexico;
 
-        int levelIndex = Application.loadedLevel - 4;
+        int levelIndex = Application.loadedLevel - SequenceController.kFirstPlayLevel;
         Level level = LevelWithIndex(levelIndex);
         if (level == null) return Level.World.underwater;
 

@@ -153,7 +153,7 @@ public class SequenceController: MonoBehaviour
                 
                 DontDisplayBackgroundLevel();
                 Screen.showCursor = false;
-                Application.LoadLevel(3);
+                Application.LoadLevel(kChapterWelcomeScreen);
             }
             else
             {
@@ -165,7 +165,7 @@ public class SequenceController: MonoBehaviour
             Screen.showCursor = true;
             KillSender(m_DelayedSender);
             m_State = State.MapScreen;
-            Application.LoadLevel(1);
+            Application.LoadLevel(kMapscreenLevel);
         }
     }
 
@@ -174,7 +174,7 @@ public class SequenceController: MonoBehaviour
         m_State = State.PlayingGame;
         DontDisplayBackgroundLevel();
         // Scene number is the level index plus the 4 non-play scenes.
-        Application.LoadLevel(4 + m_PlayerState.currentLevel);
+        Application.LoadLevel(kFirstPlayLevel + m_PlayerState.currentLevel);
     }
 
     void FromPracticeToMapScreen()
@@ -185,7 +185,7 @@ public class SequenceController: MonoBehaviour
         m_GameManager = null;
         Screen.showCursor = true;
         m_State = State.MapScreen;
-        Application.LoadLevel(1);
+        Application.LoadLevel(kMapscreenLevel);
     }
 
     void StartTravelmodeGame()
@@ -196,7 +196,7 @@ public class SequenceController: MonoBehaviour
         m_State = State.AdventureChapterScreen;
         m_SelectedGameType = MapScreenState.Mode.adventure;
         Screen.showCursor = true;
-        Application.LoadLevel(2);
+        Application.LoadLevel(kAdventureChapterScreenLevel);
     }
 
     void StartHardcoreGame()
@@ -207,7 +207,7 @@ public class SequenceController: MonoBehaviour
         m_State = State.AdventureChapterScreen;
         m_SelectedGameType = MapScreenState.Mode.adventure;
         Screen.showCursor = true;
-        Application.LoadLevel(2);
+        Application.LoadLevel(kAdventureChapterScreenLevel);
     }
 
     void StartAdventureGame()
@@ -225,13 +225,13 @@ public class SequenceController: MonoBehaviour
             m_PlayerState.currentLevel = MapInfo.GetFirstLevel(m_PlayerState.currentChapter);
             m_State = State.ChapterWelcome;
             Screen.showCursor = false;
-            Application.LoadLevel(3);
+            Application.LoadLevel(kChapterWelcomeScreen);
         }
         else
         {
             m_State = State.AdventureChapterScreen;
             Screen.showCursor = true;
-            Application.LoadLevel(2);
+            Application.LoadLevel(kAdventureChapterScreenLevel);
         }
     }
 
@@ -244,7 +244,7 @@ public class SequenceController: MonoBehaviour
         m_PlayerState.currentLevel = MapInfo.GetFirstLevel(m_PlayerState.currentChapter);
         m_State = State.ChapterWelcome;
         Screen.showCursor = false;
-        Application.LoadLevel(3);
+        Application.LoadLevel(kChapterWelcomeScreen);
     }
 
     void StartPracticeNewMexico()
@@ -286,7 +286,7 @@ public class SequenceController: MonoBehaviour
         m_State = State.MapScreen;
         m_SelectedGameType = MapScreenState.Mode.practice;
         m_SelectedPracticeWorld = world;
-        Application.LoadLevel(1);
+        Application.LoadLevel(kMapscreenLevel);
     }
 
     void MapScreenDidSelectLevel()
@@ -311,7 +311,7 @@ public class SequenceController: MonoBehaviour
         m_SelectedGameType = MapScreenState.Mode.practice;
         m_SelectedPracticeWorld = MapInfo.GetWorld();
         // Restarts the level currently loaded, derived from its scene number.
-        StartLevel(Application.loadedLevel - 4);
+        StartLevel(Application.loadedLevel - kFirstPlayLevel);
     }
 
     void EnterDemoLoop()
@@ -492,7 +492,7 @@ public class SequenceController: MonoBehaviour
         m_BackgroundCamera.Enable();
 
         ((FadeInGlow)m_BackgroundCamera.GetComponent(typeof(FadeInGlow))).ExitBlur();
-        if (Application.loadedLevel >= 4)
+        if (Application.loadedLevel >= kFirstPlayLevel)
         {
             m_BackgroundCamera.FadeoutBackgroundImage();
         }
@@ -530,7 +530,7 @@ public class SequenceController: MonoBehaviour
         m_State = State.PlayingGame;
 
         Screen.showCursor = false;
-        Application.LoadLevel(level + 4);
+        Application.LoadLevel(level + kFirstPlayLevel);
     }
 
     /// <summary>
@@ -541,29 +541,29 @@ public class SequenceController: MonoBehaviour
     {
         if (m_State == State.PlayingGame)
         {
-            if (level == 1)
+            if (level == kMapscreenLevel)
             {
                 Debug.Log("Level is map screen! Something wrong in setup?");
             }
-            else if (level == 2)
+            else if (level == kAdventureChapterScreenLevel)
             {
                 Debug.Log("Level is adventure chapter selection screen! Something wrong in setup?");
             }
 
             m_GameManager = (GameManager)Instantiate(m_GameManagerPrefab);
 
-            m_PlayerState.currentLevel = level - 4;
-            m_PlayerState.AddPlayedLevel(level - 4);
+            m_PlayerState.currentLevel = level - kFirstPlayLevel;
+            m_PlayerState.AddPlayedLevel(level - kFirstPlayLevel);
             m_GameManager.Initialize(m_PlayerState);
         }
 
         // Menu scenes (0 to 3) hide the background level camera.
-        if (level < 4)
+        if (level < kFirstPlayLevel)
         {
             m_BackgroundCamera.Disable();
         }
 
-        if (level == 1)
+        if (level == kMapscreenLevel)
         {
             if(MapScreen.singleton == null)
             {
@@ -595,6 +595,6 @@ public class SequenceController: MonoBehaviour
 
     void LoadRandomLevel()
     {
-        Application.LoadLevel(MapInfo.RandomLevel() + 4);
+        Application.LoadLevel(MapInfo.RandomLevel() + kFirstPlayLevel);
     }
 }
