@@ -112,19 +112,18 @@ public class BallSoundController : MonoBehaviour
 	// Use this for initialization
 	void Awake ()
 	{
-		// The numbers match the k constants and must stay in step with them.
-		AddSoundSource(hardRoll1, 0);
-		AddSoundSource(hardRoll2, 1);
-		AddSoundSource(hardRoll3, 2);
-		AddSoundSource(softRoll, 3);
-		AddSoundSource(softSteady, 4);
-		AddSoundSource(falling, 5);
-		AddSoundSource(softHit1, 6);
-		AddSoundSource(softHit2, 7);
-		AddSoundSource(softHit3, 8);
-		AddSoundSource(hardHit1, 9);
-		AddSoundSource(hardHit2, 10);
-		AddSoundSource(hardHit3, 11);
+		AddSoundSource(hardRoll1, kHardRoll1);
+		AddSoundSource(hardRoll2, kHardRoll2);
+		AddSoundSource(hardRoll3, kHardRoll3);
+		AddSoundSource(softRoll, kSoftRoll);
+		AddSoundSource(softSteady, kSoftSteady);
+		AddSoundSource(falling, kFalling);
+		AddSoundSource(softHit1, kSoftHit1);
+		AddSoundSource(softHit2, kSoftHit2);
+		AddSoundSource(softHit3, kSoftHit3);
+		AddSoundSource(hardHit1, kHardHit1);
+		AddSoundSource(hardHit2, kHardHit2);
+		AddSoundSource(hardHit3, kHardHit3);
 		AddSoundSource(alienSleepy, kSleepy);
 		
 		// The one-shot source is separate so hits and state changes can layer over the rolling
