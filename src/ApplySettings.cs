@@ -99,9 +99,9 @@ public class ApplySettings : MonoBehaviour
 		}
 
 		Object[] glows = FindObjectsOfType(typeof(FXGlow));
-		foreach (FXGlow go in glows)
+		foreach (FXGlow glow in glows)
 		{
-			go.enabled = expensive;
+			glow.enabled = expensive;
 		}
 		
 		SetMeshLod(q == 0);

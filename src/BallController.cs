@@ -598,18 +598,18 @@ public class BallController : MonoBehaviour {
 	
 	private void FixedSteerBall()
 	{
-		float steerAxis1 = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
-		float steerAxis2 = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
+		float steerVertical = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
+		float steerHorizontal = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
 		
 		steerAcceleration = Vector3.zero;
 		
 		Vector3 steerForce = Vector3.zero;
 		
-		float length = Mathf.Sqrt(steerAxis2 * steerAxis2 + steerAxis1 * steerAxis1);
+		float length = Mathf.Sqrt(steerHorizontal * steerHorizontal + steerVertical * steerVertical);
 				
 		if (length > 1.0f) {
-			steerAxis1 /= length;
-			steerAxis2 /= length;			
+			steerVertical /= length;
+			steerHorizontal /= length;			
 		}
 		
 		// Sticky crawling steers only after stickTimer has started and not during the 0.15 s jump
@@ -620,7 +620,7 @@ public class BallController : MonoBehaviour {
 			Vector3 side = Vector3.Normalize(Vector3.Cross(crawlNormal, cameraTransform.TransformDirection(Vector3.right)));
 			Vector3 fwd = Vector3.Normalize(Vector3.Cross(side, crawlNormal));		
 			
-			Vector3 velocity = Mathf.Gamma(steerAxis2, .5f, 2) * fwd + -Mathf.Gamma(steerAxis1, .5f, 2) * side;
+			Vector3 velocity = Mathf.Gamma(steerHorizontal, .5f, 2) * fwd + -Mathf.Gamma(steerVertical, .5f, 2) * side;
 			
 
 			if(travelMode)
@@ -654,38 +654,38 @@ public class BallController : MonoBehaviour {
 			if (HasGroundContact()) {
 				Vector3 cameraFwd = cameraTransform.TransformDirection(Vector3.forward);
 
-				if (steerAxis2 != 0)
+				if (steerHorizontal != 0)
 				{
 					Vector3 cameraSide = cameraTransform.TransformDirection(Vector3.right);
 					cameraSide.y = 0;
 					
 					// The sideways speed limit scales with forward speed. When not moving forward,
 					// the limit is 0 or negative.
-					float maxSpeedScale = MaxSpeedScale(rigidbody.velocity, cameraSide, steerAxis2, steerMaxSideSpeed * Vector3.Dot(rigidbody.velocity, cameraFwd) * 3);	
+					float maxSpeedScale = MaxSpeedScale(rigidbody.velocity, cameraSide, steerHorizontal, steerMaxSideSpeed * Vector3.Dot(rigidbody.velocity, cameraFwd) * 3);	
 					
 					if (maxSpeedScale > 0) {
-						steerForce = steerAxis2 * cameraSide * maxSpeedScale;
+						steerForce = steerHorizontal * cameraSide * maxSpeedScale;
 					}
 				}
 				
-				if (steerAxis1 != 0)
+				if (steerVertical != 0)
 				{
 					cameraFwd.y = 0;
 	
-					float length2 = cameraFwd.magnitude;
+					float fwdLength = cameraFwd.magnitude;
 					
 					// Below 0.1 length the camera looks nearly straight up or down. The vector is
 					// then left unnormalized rather than amplifying noise.
-					if (length2 > .1f) {
-						cameraFwd /= length2;
+					if (fwdLength > .1f) {
+						cameraFwd /= fwdLength;
 					}				
 					
 					float speed = Vector3.Dot(rigidbody.velocity, cameraFwd);
 										
 					float fwdMaxSpeedScale = 1;
 					
-					bool wantForwardSteer = steerAxis1 > 0 && speed > 0;
-					bool wantBackwardSteer = steerAxis1 < 0 && speed < 0;
+					bool wantForwardSteer = steerVertical > 0 && speed > 0;
+					bool wantBackwardSteer = steerVertical < 0 && speed < 0;
 					
 					if (wantForwardSteer) {
 						// Forward push fades linearly to zero as forward speed approaches
@@ -699,7 +699,7 @@ public class BallController : MonoBehaviour {
 						fwdMaxSpeedScale = steerBreakingFactor;
 					}
 					
-					steerForce += steerAxis1 * cameraFwd * fwdMaxSpeedScale;
+					steerForce += steerVertical * cameraFwd * fwdMaxSpeedScale;
 				}
 				
 				rigidbody.AddForce( steerForce * steerPower * rigidbody.mass);
@@ -877,11 +877,11 @@ public class BallController : MonoBehaviour {
 	{
 		// Update fwd
 		
-		float steerAxis1 = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
-		float steerAxis2 = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
+		float steerVertical = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
+		float steerHorizontal = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
 		
-		bool steering = Math.Abs(steerAxis1) > .1f;
-		bool side = Math.Abs(steerAxis2) > .1f;
+		bool steering = Math.Abs(steerVertical) > .1f;
+		bool side = Math.Abs(steerHorizontal) > .1f;
 		
 		// didSteer is true if either axis is outside the 0.1 deadzone.
 		bool didSteer = side ? true : steering;
@@ -915,7 +915,7 @@ public class BallController : MonoBehaviour {
 						
 						if (steerFwdOnly) {
 							gamma = directionSpeedGammaFwd;
-						} else if (didSteer && steerAxis2 * Vector3.Dot(rigidbody.velocity, Vector3.right) > 0) {
+						} else if (didSteer && steerHorizontal * Vector3.Dot(rigidbody.velocity, Vector3.right) > 0) {
 							gamma = directionSpeedGamma;
 						} else {
 							gamma = directionSpeedGammaNosteer;
@@ -932,7 +932,7 @@ public class BallController : MonoBehaviour {
 						// When steering straight while facing nearly opposite the motion, dot is
 						// forced to -1. That gives a turn weight of 0, so the critter does not
 						// spin around.
-						if (Mathf.Abs(steerAxis2) < .1f && Mathf.Abs(steerAxis1) > 0 && dot < -0.925f) {
+						if (Mathf.Abs(steerHorizontal) < .1f && Mathf.Abs(steerVertical) > 0 && dot < -0.925f) {
 							dot = -1;
 						}
 						
@@ -1002,13 +1002,13 @@ public class BallController : MonoBehaviour {
 			// Use if critter does rotate to level.
 			// With critter:
 
-			float steerAxis1 = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
-			float steerAxis2 = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
+			float steerVertical = Mathf.Clamp(Input.GetAxis(verticalAxis), -1, 1);
+			float steerHorizontal = Mathf.Clamp(Input.GetAxis(horizontalAxis), -1, 1);
 			
 			if (tumbleAngularVel.sqrMagnitude < sqrCritterTumbleSpeed && inAirTimer < groundContactBias)
 			{
 				// The critter levels itself unless the player is only steering forward or back.
-				if (Mathf.Abs(steerAxis1) < 0.1f || Mathf.Abs(steerAxis2) > 0.1f)
+				if (Mathf.Abs(steerVertical) < 0.1f || Mathf.Abs(steerHorizontal) > 0.1f)
 				{
 					Vector3 up = Vector3.Lerp(-fwd, Vector3.up, 0.99f) ;
 					
@@ -1238,12 +1238,12 @@ public class BallController : MonoBehaviour {
 		
 		velocityModifier *= stickyForceScale;
 		
-		float sqrMagnitude = velocityModifier.magnitude;
+		float magnitude = velocityModifier.magnitude;
 			
-		if (sqrMagnitude > 0) {
-			// The value is a magnitude despite its name. The impulse is clamped to a length of 10.
-			if (sqrMagnitude > 10) {
-				velocityModifier = velocityModifier / sqrMagnitude * 10;
+		if (magnitude > 0) {
+			// The impulse is clamped to a length of 10.
+			if (magnitude > 10) {
+				velocityModifier = velocityModifier / magnitude * 10;
 			}
 			
 			((GooLattice) surface.GetComponent(typeof(GooLattice))).AddForce(velocityModifier);	
@@ -1258,23 +1258,23 @@ public class BallController : MonoBehaviour {
 		refRight.y = 0;
 		refFwd.y = 0;
 		
-		float target1 = Mathf.Clamp(Input.GetAxis(verticalTiltAxis), -1, 1);
+		float targetVert = Mathf.Clamp(Input.GetAxis(verticalTiltAxis), -1, 1);
 		
 		// Vertical tilt moves toward input at 2 units per second without overshooting.
-		vert -= Mathf.Clamp(Mathf.Sign(vert - target1) * 2f * Time.deltaTime, -Mathf.Abs(vert - target1), Mathf.Abs(vert - target1));
+		vert -= Mathf.Clamp(Mathf.Sign(vert - targetVert) * 2f * Time.deltaTime, -Mathf.Abs(vert - targetVert), Mathf.Abs(vert - targetVert));
 
-        float target2 = Mathf.Clamp(Input.GetAxis(horizontalTiltAxis), -1, 1);
+        float targetHoriz = Mathf.Clamp(Input.GetAxis(horizontalTiltAxis), -1, 1);
 
         // Horizontal tilt rises toward input at 8 per second but returns at only 2 per second.
-        if (!(Mathf.Abs(target2) <= Mathf.Abs(horiz) && Mathf.Sign(target2) == Mathf.Sign(horiz)))
+        if (!(Mathf.Abs(targetHoriz) <= Mathf.Abs(horiz) && Mathf.Sign(targetHoriz) == Mathf.Sign(horiz)))
         {            
-           horiz += Mathf.Clamp(Mathf.Sign(target2) * 8f * Time.deltaTime, -Mathf.Abs(horiz - target2), Mathf.Abs(horiz - target2));           
+           horiz += Mathf.Clamp(Mathf.Sign(targetHoriz) * 8f * Time.deltaTime, -Mathf.Abs(horiz - targetHoriz), Mathf.Abs(horiz - targetHoriz));           
         }
         else
         {
-            if (Mathf.Abs(horiz) > Mathf.Abs(target2))
+            if (Mathf.Abs(horiz) > Mathf.Abs(targetHoriz))
             {
-                horiz -= Mathf.Clamp(Mathf.Sign(horiz) * 2f * Time.deltaTime, 0, Mathf.Abs(horiz - target2));                             
+                horiz -= Mathf.Clamp(Mathf.Sign(horiz) * 2f * Time.deltaTime, 0, Mathf.Abs(horiz - targetHoriz));                             
             }
         }
 		

@@ -105,13 +105,13 @@ public class BallCritterController : MonoBehaviour {
 	void Update()
 	{
 		Vector3 velocity = m_Ball.GetRecentVelocity();
-		float velMag = velocity.sqrMagnitude;
+		float sqrSpeed = velocity.sqrMagnitude;
 		
 		bool ballCanMove = !m_Ball.IsSteering() && m_Ball.IsActive();
 		// Sleep needs near-zero motion (speed under 0.01) for m_SleepTime seconds; idle allows
 		// speed under 1 after m_IdleTime.
-		bool beginSleep = velMag < 0.0001f && Time.time > m_StartTime + m_SleepTime;
-		bool beginIdle = velMag< 1.0f && Time.time > m_StartTime + m_IdleTime;
+		bool beginSleep = sqrSpeed < 0.0001f && Time.time > m_StartTime + m_SleepTime;
+		bool beginIdle = sqrSpeed< 1.0f && Time.time > m_StartTime + m_IdleTime;
 		
 		// Sleep is tested before idle, so a resting ball that passes both checks sleeps instead of
 		// idling.
@@ -136,7 +136,7 @@ public class BallCritterController : MonoBehaviour {
 			m_NextIdleOffset = 5.0f;
 			m_IsIdle = false;
 			m_StartTime = Time.time;
-		} else if (!ballCanMove || velMag > 0.1f)
+		} else if (!ballCanMove || sqrSpeed > 0.1f)
 		{
 			m_StartTime = Time.time;
 		}

@@ -25,11 +25,11 @@ public class EventSoundController : MonoBehaviour
 		levelCompletes[1] = levelComplete2;
 		levelCompletes[2] = levelComplete3;
 	}
-	void PlayRandom (AudioClip[] array)
+	void PlayRandom (AudioClip[] clips)
 	{
 		// The integer overload excludes the maximum, so the index stays within 0 to 2.
-		int clip = UnityEngine.Random.RandomRange (0, array.Length);
-		audio.PlayOneShot (array[clip]);
+		int clip = UnityEngine.Random.RandomRange (0, clips.Length);
+		audio.PlayOneShot (clips[clip]);
 	}
 
 	void GetReady ()

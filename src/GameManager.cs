@@ -380,10 +380,10 @@ public class GameManager : MonoBehaviour
 		m_RespawnTransform = GameObject.FindGameObjectWithTag("Respawn").transform;		
 		
 		GameObject player = kVariation.InstantiateGameObject("player", m_RespawnTransform.position, m_RespawnTransform.rotation);		
-		BallController bll = player.GetComponentInChildren(typeof(BallController)) as BallController;
+		BallController ball = player.GetComponentInChildren(typeof(BallController)) as BallController;
 				
-		GameObject camza = kVariation.InstantiateGameObject("camera", m_RespawnTransform.position, m_RespawnTransform.rotation);		
-		CameraManager cmanager = camza.GetComponent(typeof(CameraManager)) as CameraManager;
+		GameObject cameraObject = kVariation.InstantiateGameObject("camera", m_RespawnTransform.position, m_RespawnTransform.rotation);		
+		CameraManager cmanager = cameraObject.GetComponent(typeof(CameraManager)) as CameraManager;
 		
 		GameObject soundcontroller = kVariation.InstantiateGameObject("soundcontroller", m_RespawnTransform.position, m_RespawnTransform.rotation);				
 		GameObject eventsoundcontroller = kVariation.InstantiateGameObject("eventsoundcontroller", m_RespawnTransform.position, m_RespawnTransform.rotation);				
@@ -393,17 +393,17 @@ public class GameManager : MonoBehaviour
 
 		// The ball must be linked to its camera and particles before play starts, since both were
 		// created separately.
-		bll.SetCameraTC(cmanager.transform);
-		bll.SetParticleGOs(ballSparks, ballSplats, ballSparksAnim);
-		cmanager.SetBall(bll, pivot.transform);
+		ball.SetCameraTC(cmanager.transform);
+		ball.SetParticleGOs(ballSparks, ballSplats, ballSparksAnim);
+		cmanager.SetBall(ball, pivot.transform);
 			
 		PlayMode playmode = PlayerState.singleton.playmode;
 		if (playmode == PlayMode.travel)
-			bll.SetTravelMode();
+			ball.SetTravelMode();
 		else if (playmode == PlayMode.hardcore)
 			TimeScaleManager.singleton.SetHardcore(true);
 		
-		m_CurrentBall = bll;
+		m_CurrentBall = ball;
 		
 		var finishTime = kDefaultCompletionTime;
 		var info = LevelInfo.singleton;
@@ -428,13 +428,13 @@ public class GameManager : MonoBehaviour
         }
         
     	player.transform.parent = transform;
-        camza.transform.parent = transform;
+        cameraObject.transform.parent = transform;
        	ballSparks.transform.parent = transform;
        	ballSplats.transform.parent = transform;
        	
        	// Sound controllers follow the ball and the camera rather than the manager, so they move
        	// with them.
-       	soundcontroller.transform.parent = bll.transform;
+       	soundcontroller.transform.parent = ball.transform;
        	eventsoundcontroller.transform.parent = cmanager.transform;
        	
         // Initialize the game

@@ -42,19 +42,19 @@ public class LevelTilter : MonoBehaviour
             // level's height alone.
             Tilter.Tilt(base.transform, position, rotation);
 
-            Vector3 xxx = transform.GetChild(0).position;
+            Vector3 bodyPosition = transform.GetChild(0).position;
 
 // Pos difference
-            Vector3 yyy = xxx - position;
+            Vector3 offset = bodyPosition - position;
 
             // Undoes the tilt rotation on the body's offset from the pivot, leaving the untilted
             // height.
-            xxx = Quaternion.Inverse(rotation) * yyy + (xxx - yyy);
+            bodyPosition = Quaternion.Inverse(rotation) * offset + (bodyPosition - offset);
 
-            xxx.x = 0;
-            xxx.z = 0;
+            bodyPosition.x = 0;
+            bodyPosition.z = 0;
 
-            m_Background.position = xxx;
+            m_Background.position = bodyPosition;
         }
         else
         {

@@ -254,21 +254,21 @@ public abstract class MenuController : MonoBehaviour {
 		
 		// Tilt reads as held while past ±0.1, and each step calls ResetInputAxes, so holding tilt
 		// steps about once per frame while keys step once per press.
-		bool sd = (Input.GetKeyDown("down") || Input.GetAxis("VerticalTilt") < -0.1f);
-		bool su = (Input.GetKeyDown("up") || Input.GetAxis("VerticalTilt") > 0.1f);
-		bool ss = (Input.GetKeyDown("enter") || Input.GetKeyDown("return") || Input.GetButtonDown("StateUp"));
-		bool se = Input.GetKeyDown("escape");
+		bool moveDown = (Input.GetKeyDown("down") || Input.GetAxis("VerticalTilt") < -0.1f);
+		bool moveUp = (Input.GetKeyDown("up") || Input.GetAxis("VerticalTilt") > 0.1f);
+		bool choose = (Input.GetKeyDown("enter") || Input.GetKeyDown("return") || Input.GetButtonDown("StateUp"));
+		bool back = Input.GetKeyDown("escape");
 		
 		// Down and up together cancel out.
-		if(sd && !su)
+		if(moveDown && !moveUp)
 		SelectNext();
-		else if(su && !sd)
+		else if(moveUp && !moveDown)
 		SelectPrevious();
-		if(ss){
+		if(choose){
 			Input.ResetInputAxes();
 			m_ActiveMenu[m_MenuCurrentItem[m_MenuCurrent]].Activated();
 		}
-		if(se){
+		if(back){
 			Input.ResetInputAxes();
 			if(m_EscapeItems != null && m_EscapeItems[m_MenuCurrent] != null){
 				m_EscapeItems[m_MenuCurrent].Activated();
@@ -399,9 +399,9 @@ public abstract class MenuController : MonoBehaviour {
 	protected void SetUseMouse(bool use){
 		m_UseMouse = use;
 		if(m_Menus != null){
-			foreach(MenuItem[] is1 in m_Menus){
-				if(is1 != null){
-					foreach(MenuItem i in is1){
+			foreach(MenuItem[] items in m_Menus){
+				if(items != null){
+					foreach(MenuItem i in items){
 						if(i != null){
 							i.useMouse = use;
 						}

@@ -27,10 +27,10 @@ public class VolumeFader : MonoBehaviour
         }
         // Fraction of the fade done, for example 0.5 seconds into a 1 second fade plays at half
         // volume.
-        float num = (Time.time - this.m_StartTime) / this.m_FadeTime;
-        if (num < 1f)
+        float fraction = (Time.time - this.m_StartTime) / this.m_FadeTime;
+        if (fraction < 1f)
         {
-            audio.volume = num * this.m_OrigVolume;
+            audio.volume = fraction * this.m_OrigVolume;
         }
         else
         {
