@@ -35,12 +35,11 @@ public class ApplySettings : MonoBehaviour
 		// below.
 		q = Mathf.Clamp(q, 0, 5);
 		
-		int qx = q;
 		// Glow effects stay on unless a case clears this flag, so only levels 0 and 1 disable
 		// them.
 		bool expensive = true;
 		
-		switch (qx)
+		switch (q)
 		{
 		case 0:
 			// At level 0 a texture limit of 1 skips the top mip level, giving half-resolution
@@ -92,7 +91,7 @@ public class ApplySettings : MonoBehaviour
 		
 		// Listeners must be tagged "GraphicsChanged" and receive the clamped level, not the raw
 		// saved value.
-		GameObject[] everyone = (GameObject.FindGameObjectsWithTag("GraphicsChanged"));
+		GameObject[] everyone = GameObject.FindGameObjectsWithTag("GraphicsChanged");
 		foreach (GameObject obj in everyone)
 		{
 			obj.SendMessage("GraphicsChanged", q);

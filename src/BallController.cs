@@ -381,7 +381,7 @@ public class BallController : MonoBehaviour {
 				
 				for(int i = 0; i < n; i++) {
 
-					Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 7f), i * (360f) / n, 0);
+					Quaternion q = Quaternion.Euler(-90f + j * 180f / 7f, i * 360f / n, 0);
 
 					RaycastHit hitinfo;
 
@@ -772,7 +772,7 @@ public class BallController : MonoBehaviour {
 						
 						for(int i = 0; i < n; i++) {
 		
-							Quaternion q = Quaternion.Euler(((-90f) + j * (180f) / 7f), i * (360f) / n, 0);
+							Quaternion q = Quaternion.Euler(-90f + j * 180f / 7f, i * 360f / n, 0);
 
 							RaycastHit hitinfo;
 							
@@ -884,7 +884,7 @@ public class BallController : MonoBehaviour {
 		bool side = Math.Abs(steerHorizontal) > .1f;
 		
 		// didSteer is true if either axis is outside the 0.1 deadzone.
-		bool didSteer = side ? true : steering;
+		bool didSteer = side || steering;
 		
 		bool steerFwdOnly = steering && !side;
 
@@ -986,12 +986,12 @@ public class BallController : MonoBehaviour {
 				
 				if (noSteerTimer > 2)
 				{
-					noSteerTimer = 2 + 2;
+					noSteerTimer = 4;
 				}
 			}
 		}
 		
-		noSteerTimer = Mathf.Clamp(noSteerTimer, 0.0f, 2 + 2);
+		noSteerTimer = Mathf.Clamp(noSteerTimer, 0.0f, 4);
 
 	}
 	

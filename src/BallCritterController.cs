@@ -49,9 +49,8 @@ public class BallCritterController : MonoBehaviour {
 	/// Picks one clip uniformly; the array must be non-empty or the index is out of range.
 	/// </summary>
 	void PlayRandomized (AudioClip[] clips){
-		// Float range is [0, Length), so flooring yields 0..Length-1; with 3 clips, 2.7 becomes
-		// index 2.
-		int clip =  (int)Mathf.Floor(Random.RandomRange(0, clips.Length));
+		// The integer overload excludes the maximum, so the index stays within 0 to Length-1.
+		int clip = Random.RandomRange(0, clips.Length);
 		this.audio.PlayOneShot(clips[clip]);
 	}
 

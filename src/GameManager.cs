@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
 			highScoreInfo.completionTime += 15.0f; // Add 15 secs to be fair
 		
 		GameObject go = kVariation.InstantiateGameObject("levelhighscore");
-		go.transform.transform.parent = transform;
+		go.transform.parent = transform;
 
 		// Average frame rate is frames counted divided by seconds played across every life in the
 		// level.

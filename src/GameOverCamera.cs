@@ -33,7 +33,7 @@ public class GameOverCamera : MonoBehaviour
 		m_Time = 0.0f;
 		// A scene with no object tagged "Respawn" throws here.
 		var respawnTransform = GameObject.FindGameObjectWithTag("Respawn").transform;
-		m_Respawn = respawnTransform.transform.position;
+		m_Respawn = respawnTransform.position;
 		
 		var levelCenter = GameObject.FindGameObjectWithTag("LevelCenter");
 		if (levelCenter != null)

@@ -14,17 +14,17 @@ public class Help : EnterExitTrigger
     public override void EnterTrigger()
     {
         // Cancels every pending invoke, including an earlier removal of this hint.
-        base.CancelInvoke();
+        CancelInvoke();
         HelpRenderer.singleton.ShowHelp(this.m_Help.ToUpper());
         this.m_EnterTime = Time.time;
     }
 
     public override void ExitTrigger()
     {
-        base.CancelInvoke("RemoveHelp");
+        CancelInvoke("RemoveHelp");
         // The delay is three seconds minus the time spent inside; a stay longer than three seconds
         // gives a negative delay.
-        base.Invoke("RemoveHelp", this.m_EnterTime - Time.time + kMinimumStayTime);
+        Invoke("RemoveHelp", this.m_EnterTime - Time.time + kMinimumStayTime);
     }
 
     private void RemoveHelp()

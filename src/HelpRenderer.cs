@@ -36,7 +36,7 @@ public class HelpRenderer : MonoBehaviour
             this.m_Help = help;
             TextMesh textMesh = GetComponent(typeof(TextMesh)) as TextMesh;
             textMesh.text = this.m_Help;
-            base.enabled = true;
+            enabled = true;
         }
     }
 
@@ -46,7 +46,7 @@ public class HelpRenderer : MonoBehaviour
         if (this.m_Help == help)
         {
             this.m_Help = "";
-            base.enabled = true;
+            enabled = true;
         }
     }
 
@@ -69,7 +69,7 @@ public class HelpRenderer : MonoBehaviour
         // Exact comparison works because the clamp lands alpha exactly on 0 or 0.75.
         if (targetAlpha == this.m_Alpha)
         {
-            base.enabled = false;
+            enabled = false;
         }
         // The parent camera only renders while the text is visible.
         transform.parent.camera.enabled = this.m_Alpha != 0f;

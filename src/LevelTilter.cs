@@ -40,7 +40,7 @@ public class LevelTilter : MonoBehaviour
         {
             // Only the x and z offsets of the level body are dropped, so the background tracks the
             // level's height alone.
-            Tilter.Tilt(base.transform, position, rotation);
+            Tilter.Tilt(transform, position, rotation);
 
             Vector3 bodyPosition = transform.GetChild(0).position;
 

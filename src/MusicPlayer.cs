@@ -26,28 +26,27 @@ public class MusicPlayer : MonoBehaviour
 
     public void SetVolume(float volume)
     {
-        float newVolume = volume;
-        this.m_TargetVolume = newVolume;
-        this.m_MusicVolume = newVolume;
+        this.m_TargetVolume = volume;
+        this.m_MusicVolume = volume;
         // Below a time scale of 0.4 the fade in Update would be too slow, so the volume is set
         // right away.
         if (Time.timeScale < 0.4f)
         {
             audio.volume = this.m_MusicVolume;
         }
-        base.enabled = true;
+        enabled = true;
     }
 
     public void FallOut()
     {
         this.m_TargetVolume = 0f;
-        base.enabled = true;
+        enabled = true;
     }
 
     public void GetReady()
     {
         this.m_TargetVolume = this.m_MusicVolume;
-        base.enabled = true;
+        enabled = true;
     }
 
     public void GameOver()
@@ -55,7 +54,7 @@ public class MusicPlayer : MonoBehaviour
         this.m_TargetVolume = this.m_MusicVolume;
         audio.clip = this.m_GameOverMusic;
         audio.Play();
-        base.enabled = true;
+        enabled = true;
     }
 
     /// <summary>
@@ -63,8 +62,7 @@ public class MusicPlayer : MonoBehaviour
     /// </summary>
     public AudioClip GetMusic(Level.World world)
     {
-        Level.World currentWorld = world;
-        switch (currentWorld)
+        switch (world)
         {
             case Level.World.underwater:
                 return this.m_UnderwaterMusic;
@@ -102,8 +100,8 @@ public class MusicPlayer : MonoBehaviour
             audio.Play();
         }
         // Turning the component off and on again restarts the fade toward the target volume.
-        base.enabled = false;
-        base.enabled = true;
+        enabled = false;
+        enabled = true;
     }
 
     private void Awake()
@@ -111,7 +109,7 @@ public class MusicPlayer : MonoBehaviour
         this.m_TargetVolume = this.m_MusicVolume;
         audio.clip = this.m_IntroMusic;
         // The intro music starts 3.5 seconds after Awake.
-        base.Invoke("StartPlay", 3.5f);
+        Invoke("StartPlay", 3.5f);
         DontDestroyOnLoad(this);
     }
 
@@ -124,7 +122,7 @@ public class MusicPlayer : MonoBehaviour
     private void Update()
     {
         float volume = audio.volume;
-        float step = (1f * Time.deltaTime);
+        float step = Time.deltaTime;
         if (volume > this.m_TargetVolume)
         {
             // Fades out 2.5 times faster than it fades in, for example 0.4 seconds from 1 to 0
@@ -132,7 +130,7 @@ public class MusicPlayer : MonoBehaviour
             volume -= step * 2.5f;
             if (volume < this.m_TargetVolume)
             {
-                base.enabled = false;
+                enabled = false;
                 volume = this.m_TargetVolume;
             }
         }
@@ -141,7 +139,7 @@ public class MusicPlayer : MonoBehaviour
             volume += step;
             if (volume > this.m_TargetVolume)
             {
-                base.enabled = false;
+                enabled = false;
                 volume = this.m_TargetVolume;
             }
         }

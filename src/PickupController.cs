@@ -57,8 +57,7 @@ public abstract class PickupController : ObjectMover
 				audio.Play();
 			}
 			
-			Rigidbody attachedRigidBody = other.rigidbody;
-			m_BallVelocity = attachedRigidBody.velocity;
+			m_BallVelocity = other.rigidbody.velocity;
 			// Only the ball's horizontal speed is carried over to the pickup.
 			m_BallVelocity.y = 0.0f;
 		}

@@ -95,10 +95,9 @@ class PositionEuler : MonoBehaviour
 	Vector3 UpdatePlacement (Vector3 targetPosition)
 	{
 		Quaternion rotation = Quaternion.AxisAngle (Vector3.up, m_Rotation * Mathf.Deg2Rad);
-		var quat = rotation;
 		Vector3 position, finalPosition;
 		var dir = new Vector3 (0, 0, m_CurrentCameraDistance);
-		position = quat * dir;
+		position = rotation * dir;
 	
 		finalPosition = targetPosition - position;
 		// Height is tracked on its own and overrides the orbit result's y.

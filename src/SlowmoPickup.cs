@@ -10,7 +10,6 @@ public class SlowmoPickup : PickupController
 
     protected override void DidPickup(GameManager manager)
     {
-        TimeScaleManager component = manager.GetComponent(typeof(TimeScaleManager)) as TimeScaleManager;
-        component.PickedupSlowmo(this.m_SlowDownLength);
+        (manager.GetComponent(typeof(TimeScaleManager)) as TimeScaleManager).PickedupSlowmo(this.m_SlowDownLength);
     }
 }

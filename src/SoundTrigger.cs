@@ -11,7 +11,7 @@ public class SoundTrigger : MonoBehaviour
 
     private void Reset()
     {
-        base.enabled = false;
+        enabled = false;
         if ((audio != null) && (audio.clip != null))
         {
             this.m_Beat = audio.clip.length;
@@ -26,7 +26,7 @@ public class SoundTrigger : MonoBehaviour
         // Rounds up to the next grid point after one whole beat; with beat 10, offset 1 and time
         // 23, nextBeat is 33 and the first repeat is at 41, 18 seconds later.
         float beatTime = (Mathf.Ceil((nextBeat - this.m_BeatOffset) / this.m_Beat) * this.m_Beat) + this.m_BeatOffset;
-        base.InvokeRepeating("PlaySound", beatTime - time, this.m_Beat);
+        InvokeRepeating("PlaySound", beatTime - time, this.m_Beat);
     }
 
     private void PlaySound()

@@ -236,7 +236,7 @@ public class StatsFile
     public void FinishedLevel(float time, int stars, float avgFrameRate)
     {
         m_CompletionTime[PlayerState.singleton.currentLevel].Add(time);
-        m_StarsCollected[PlayerState.singleton.currentLevel].Add((float)stars);
+        m_StarsCollected[PlayerState.singleton.currentLevel].Add(stars);
         m_AvgFramerate[PlayerState.singleton.currentLevel].Add(avgFrameRate);
         Save();
     }

@@ -30,7 +30,7 @@ public class TimeScaleManager : MonoBehaviour
 
     private void Reset()
     {
-        base.enabled = false;
+        enabled = false;
     }
 
     private void Awake()
@@ -75,10 +75,10 @@ public class TimeScaleManager : MonoBehaviour
     {
         SetGoal(kSlowDownScale);
         this.m_CurrentLength = length;
-        base.enabled = true;
+        enabled = true;
         // A second pickup restarts the countdown instead of adding a second restore.
-        base.CancelInvoke("FadeBackToMasterTimeScale");
-        base.Invoke("FadeBackToMasterTimeScale", length);
+        CancelInvoke("FadeBackToMasterTimeScale");
+        Invoke("FadeBackToMasterTimeScale", length);
     }
 
     private void FixedUpdate()
@@ -105,7 +105,7 @@ public class TimeScaleManager : MonoBehaviour
     private void FadeBackToMasterTimeScale()
     {
         ResetToDifficultyBase(m_Difficulty);
-        base.enabled = true;
+        enabled = true;
     }
 
     private void StartPlay()

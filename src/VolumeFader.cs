@@ -35,7 +35,7 @@ public class VolumeFader : MonoBehaviour
         else
         {
             audio.volume = this.m_OrigVolume;
-            base.enabled = false;
+            enabled = false;
         }
     }
 }

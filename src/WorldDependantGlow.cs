@@ -56,8 +56,7 @@ public class WorldDependantGlow : MonoBehaviour
     public void Apply(FXGlow glow)
     {
         // A world that is not listed leaves the glow as it was.
-        Level.World worldForGlowHack = MapInfo.GetWorldForGlowHack();
-        switch (worldForGlowHack)
+        switch (MapInfo.GetWorldForGlowHack())
         {
             case Level.World.newmexico:
                 this.Apply(glow, this.nmAlphaScale, this.nmThreshold, this.nmSize, this.nmStrength, this.nmFalloff, this.nmGlareBrightness, this.nmSourceBrightness);
@@ -90,8 +89,7 @@ public class WorldDependantGlow : MonoBehaviour
     /// </summary>
     public void Awake()
     {
-        FXGlow component = GetComponent(typeof(FXGlow)) as FXGlow;
-        this.Apply(component);
+        this.Apply(GetComponent(typeof(FXGlow)) as FXGlow);
     }
 
     private void Apply(FXGlow glow, float alphaScale, float threshold, float size, float strength, float falloff, float glareBrightness, float sourceBrightness)
