@@ -10,7 +10,7 @@ public class JobTests
 	static string Material(string text) { return Run.Showing(text).renderer.material.name; }
 
 	[Fact]
-	public void Job01_StartUp()
+	public void StartUp()
 	{
 		using (Run run = new Run(0, () => PlayerPrefs.SetInt("UnityGraphicsQuality", 1)))
 		{
@@ -29,7 +29,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_DemoLoop()
+	public void DemoLoop()
 	{
 		using (Run run = new Run())
 		{
@@ -48,7 +48,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_MainMenu()
+	public void MainMenu()
 	{
 		using (Run run = new Run(0, () => PlayerPrefs.SetInt("PlayedLevels 9", 1)))
 		{
@@ -73,7 +73,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_RegistrationRefused()
+	public void RegistrationRefused()
 	{
 		using (Run run = new Run())
 		{
@@ -89,7 +89,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_Settings()
+	public void Settings()
 	{
 		using (Run run = new Run())
 		{
@@ -120,7 +120,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_Adventure()
+	public void Adventure()
 	{
 		using (Run run = new Run(0, () => PlayerPrefs.SetInt("PlayedLevels 9", 1)))
 		{
@@ -141,7 +141,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_Practice()
+	public void Practice()
 	{
 		using (Run run = new Run(0, () => { PlayerPrefs.SetInt("PlayedLevels 1", 1); PlayerPrefs.SetInt("PlayedLevels 9", 1); }))
 		{
@@ -169,7 +169,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_LevelStart()
+	public void LevelStart()
 	{
 		using (Run run = new Run(0, () => PlayerPrefs.SetFloat("LapRecords 0", 20)))
 		{
@@ -192,7 +192,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_BallControl()
+	public void BallControl()
 	{
 		using (Run run = new Run())
 		{
@@ -250,7 +250,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_Timer()
+	public void Timer()
 	{
 		using (Run run = new Run())
 		{
@@ -269,7 +269,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_FallOutAndGameOver()
+	public void FallOutAndGameOver()
 	{
 		using (Run run = new Run())
 		{
@@ -286,7 +286,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_Pickups()
+	public void Pickups()
 	{
 		using (Run run = new Run())
 		{
@@ -312,7 +312,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_LevelObjects()
+	public void LevelObjects()
 	{
 		using (Run run = new Run())
 		{
@@ -359,7 +359,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_Goal()
+	public void Goal()
 	{
 		using (Run run = new Run())
 		{
@@ -376,7 +376,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_GameMenu()
+	public void GameMenu()
 	{
 		using (Run run = new Run())
 		{
@@ -399,7 +399,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_HighScoreTable()
+	public void HighScoreTable()
 	{
 		using (Run run = new Run(0, () => { PlayerPrefs.SetInt("HighScore 0", 100); PlayerPrefs.SetString("HighScore Name 0", "ANN"); }))
 		{
@@ -420,7 +420,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_LevelWithoutLoader()
+	public void LevelWithoutLoader()
 	{
 		using (Run run = new Run(4))
 		{
@@ -435,7 +435,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_Statistics()
+	public void Statistics()
 	{
 		using (Run run = new Run())
 		{
@@ -451,7 +451,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_Quit()
+	public void Quit()
 	{
 		using (Run run = new Run())
 		{
@@ -466,7 +466,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_Effects()
+	public void Effects()
 	{
 		using (Run run = new Run())
 		{
