@@ -69,14 +69,14 @@ public class ChapterItem : MouseClickable
 		
 			float yT = Input.GetAxis ("VerticalTilt");
 			float xT = Input.GetAxis ("HorizontalTilt");
-			float Stateup = Input.GetAxis ("StateUp");
+			float stateUp = Input.GetAxis ("StateUp");
 			
 		bool down_move = (yT < -0.1f || Input.GetKeyDown ("down"));
 		bool up_move = (yT > 0.1f || Input.GetKeyDown ("up"));
 		bool xmove = (Mathf.Abs(xT) > 0.1f || Input.GetKeyDown("left") || Input.GetKeyDown("right"));
 		
 		// GetKey rather than GetKeyDown, so holding confirm keeps sending the message every frame.
-		if (Stateup > 0.1f || Input.GetKey("enter") || Input.GetKey("return"))
+		if (stateUp > 0.1f || Input.GetKey("enter") || Input.GetKey("return"))
 			{
 				MouseClick();
 				return;
